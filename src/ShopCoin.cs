@@ -5,14 +5,6 @@ using UnityEngine.UI;
 using TMPro;
 using UnityEngine.Purchasing;
 
-public enum eProductType
-{
-    Coin1,
-    Coin2,
-    Coin3,
-    Coin4
-}
-
 public class ShopCoin : GState
 {
     #region Constant

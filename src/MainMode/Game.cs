@@ -181,7 +181,7 @@ namespace MainMode {
             m_ButtonHintBuy.SetActive(hint <=  0);
         }
 
-        MainMode.Main m_MainMode;
+        Main m_MainMode;
 
         public void OnButtonCoin() {
             OpenShop();
@@ -256,7 +256,7 @@ namespace MainMode {
 
                 m_Shield.enabled = false;
 
-                m_Manager.ShowPopup("CompleteStar", (CompleteStarCallBack)((watched) => {
+                m_Manager.ShowPopup("CompleteStar", new CompleteStarCallBack((watched) => {
                         isDone = true;
 
                         if (watched) {

@@ -1,0 +1,7 @@
+public static class GA_UserType
+{
+    public enum USER_TYPE
+    {
+        SHUA_SHU
+    }
+}
