@@ -256,6 +256,9 @@ namespace UnityEngine
             // Contacts, speculative ones included: every particle and shape that can meet this step.
             float rad = deg * Mathf.Deg2Rad, reach = extent + Margin + (v.magnitude + Mathf.Abs(w) * extent) * dt;
             var contacts = new List<Contact>();
+            // Of an edge's segments only the nearest one holds a particle, so the joints inside a
+            // polyline do not catch what slides along it.
+            var nearest = new Dictionary<(int, Collider2D), (float, Contact)>();
             foreach (var s in shapes)
             {
                 float r = reach + s.speed * dt;
@@ -269,10 +272,13 @@ namespace UnityEngine
                     if (sep > vp.magnitude * dt + Margin) continue;
                     float vsn = Vector2.Dot(vs, n), rn = Cross(arm, n), rt = Cross(arm, new Vector2(-n.y, n.x));
                     // Approach no faster than the gap at the step's start allows (so nothing tunnels).
-                    contacts.Add(new Contact { part = i, shape = s, n = n, arm = arm, vs = vs, target = vsn - Mathf.Max(sep + vsn * dt, 0) / dt,
-                        normalMass = 1 / (invM + rn * rn * invI), tangentMass = 1 / (invM + rt * rt * invI) });
+                    var contact = new Contact { part = i, shape = s, n = n, arm = arm, vs = vs, target = vsn - Mathf.Max(sep + vsn * dt, 0) / dt,
+                        normalMass = 1 / (invM + rn * rn * invI), tangentMass = 1 / (invM + rt * rt * invI) };
+                    if (s.box || s.pts.Length == 1 || !(s.collider is EdgeCollider2D)) contacts.Add(contact);
+                    else if (!nearest.TryGetValue((i, s.collider), out var best) || sep < best.Item1 - 1e-5f) nearest[(i, s.collider)] = (sep, contact);
                 }
             }
+            foreach (var best in nearest.Values) contacts.Add(best.Item2);
 
             // Velocities: no approach faster than the gap allows, Coulomb friction, no bounce.
             for (int it = 0; it < VelocityIterations; it++)
