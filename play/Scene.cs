@@ -252,6 +252,7 @@ public static class Scene
 
         var item = Node("Chapter", null, typeof(UnityEngine.UI.Image), typeof(Button), typeof(ButtonClick), typeof(LevelsCategoryItem)).GetComponent<LevelsCategoryItem>();
         Fill(item, new[] { "Lock" });
+        Text("Label", Find(item, "Lock"), "LOCKED");
         Wire(item.GetComponent<Button>(), item.OnButtonClick);
         Resources.Register("Templates/Chapter", item.gameObject);
         Set(screen, "m_Prefab", item);
@@ -272,6 +273,7 @@ public static class Scene
 
         var item = Node("LevelItem", null, typeof(UnityEngine.UI.Image), typeof(Button), typeof(ButtonClick), typeof(LevelsItem)).GetComponent<LevelsItem>();
         Fill(item, new[] { "Lock" });
+        Text("Label", Find(item, "Lock"), "LOCKED");
         foreach (var star in Get<GameObject[]>(item, "m_Stars")) star.AddComponent<UnityEngine.UI.Image>().sprite = Sprite("star");
         Wire(item.GetComponent<Button>(), item.OnButtonClick);
         Resources.Register("Templates/Level", item.gameObject);
@@ -346,8 +348,8 @@ public static class Scene
             var iap = Purchase("Button" + type, content.transform, type.ToString().ToLowerInvariant());
             var pack = iap.gameObject.AddComponent<AdButton>();
             Set(pack, "m_Type", type);
-            Set(pack, "m_TextCoin", Text("Coins", iap.transform));
-            Set(pack, "m_TextHint", type == eProductType.Bundle ? Text("Hints", iap.transform) : null);
+            Set(pack, "m_TextCoin", Text("TextCoin", iap.transform));
+            Set(pack, "m_TextHint", type == eProductType.Bundle ? Text("TextHint", iap.transform) : null);
             var completed = new AdButton.OnPurchaseCompletedEvent();
             Set(pack, "m_OnPurchaseCompleted", completed);
             if (type == eProductType.Bundle)
@@ -542,6 +544,9 @@ public static class Scene
         var mode = Mode<Main>("Main", new GState[] { game, result, star, gacha, ball });
         Set(mode, "m_GameState", game);
         Wire(result, "ButtonRetry", mode.OnRetry);
+        Button("ButtonHome", game.transform, mode.OnHome, "HOME");
+        Button("ButtonRetry", game.transform, mode.OnRetry, "RETRY");
+        Find(game, "Shield").SetAsLastSibling();
         return mode;
     }
 

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -13,13 +15,12 @@ public sealed class Play : IDisposable
 {
     readonly StringWriter m_Output = new StringWriter();
     readonly TextWriter m_Console = Console.Out;
-
-    public string Folder { get; } = Path.Combine(Path.GetTempPath(), "water-tests", Guid.NewGuid().ToString("N"));
+    readonly string m_Folder = Path.Combine(Path.GetTempPath(), "water-tests", Guid.NewGuid().ToString("N"));
 
     public Play()
     {
-        Directory.CreateDirectory(Folder);
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Folder);
+        Directory.CreateDirectory(m_Folder);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", m_Folder);
         Console.SetOut(m_Output);
         Host.Start();
     }
@@ -30,7 +31,7 @@ public sealed class Play : IDisposable
         Host.Start();
     }
 
-    /// <summary>Runs a command and returns the screen printed after it, with any lines the game printed.</summary>
+    /// <summary>Runs a command; returns what the game printed and the screen after it.</summary>
     public string Do(string command)
     {
         m_Output.GetStringBuilder().Clear();
@@ -39,20 +40,54 @@ public sealed class Play : IDisposable
         return m_Output + screen;
     }
 
-    public void Tap(string button)
+    public string Tap(string button)
     {
-        var error = Host.Tap(button);
-        Assert.Null(error);
-        Assert.Empty(Engine.Exceptions);
+        var screen = Do("tap " + button);
+        Assert.DoesNotContain("no button", screen);
+        return screen;
     }
 
+    public string Wait(float seconds) => Do("wait " + seconds.ToString(CultureInfo.InvariantCulture));
+
     public string Screen => Host.Describe();
+
+    public bool CanTap(string button) => Host.Tappable().Exists(b => b.name == button && b.interactable);
+
+    /// <summary>Plays a water level from the Menu.</summary>
+    public void Level(int level)
+    {
+        PlayerData.Instance.ChooseLevel(level);
+        Tap("ButtonStart");
+    }
+
+    /// <summary>Draws the level's hint path, with the points given drawn first.</summary>
+    public string DrawHint(params Vector2[] before)
+    {
+        var path = before.Concat(LevelController.Instance.metadata.data.hint);
+        return Do("drag " + string.Join(" ", path.Select(p => FormattableString.Invariant($"{p.x},{p.y}"))));
+    }
+
+    /// <summary>Wins a water level with its hint line and waits for the result's buttons.</summary>
+    public string Win(int level)
+    {
+        Level(level);
+        DrawHint();
+        return Wait(12);
+    }
+
+    public T State<T>(string name) where T : GState
+    {
+        foreach (var root in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
+            foreach (var state in root.GetComponentsInChildren<T>(true))
+                if (state.name == name) return state;
+        return null;
+    }
 
     public void Dispose()
     {
         Console.SetOut(m_Console);
         Engine.Reset();
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", null);
-        try { Directory.Delete(Folder, true); } catch (IOException) { }
+        try { Directory.Delete(m_Folder, true); } catch (IOException) { }
     }
 }
