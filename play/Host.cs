@@ -220,10 +220,16 @@ public static class Host
         if (mode == null || !mode.levelTransform.gameObject.activeInHierarchy) return;
         text.AppendLine("[level]");
         int drops = 0;
+        string water = "";
         foreach (Transform item in mode.levelTransform)
         {
             var at = " at " + ((Vector2)item.position).ToString();
-            if (item.GetComponent<WaterDrop>() != null) drops++;
+            if (item.GetComponent<WaterDrop>() != null)
+            {
+                drops++;
+                var sprite = item.GetComponent<SpriteRenderer>().sprite;
+                water = sprite != null ? " <" + sprite.name + ">" : "";
+            }
             else if (item.GetComponent<Pipe>() != null) text.AppendLine("  Pipe" + at + ", " + item.GetComponent<Pipe>().waterCounter + " drops to pour");
             else if (item.GetComponent<Glass>() != null) text.AppendLine("  " + DescribeGlass(item.GetComponent<Glass>()) + at);
             else if (item.name == "Line")
@@ -237,7 +243,7 @@ public static class Host
             else if (item.name == "Hint") text.AppendLine("  Hint path of " + item.childCount + " dots from " + (Vector2)item.GetChild(0).position + " to " + (Vector2)item.GetChild(item.childCount - 1).position);
             else if (item.gameObject.activeSelf) text.AppendLine("  " + item.name.Replace("(Clone)", "") + at);
         }
-        if (drops > 0) text.AppendLine("  Water: " + drops + " drops");
+        if (drops > 0) text.AppendLine("  Water: " + drops + " drops" + water);
     }
 
     static string DescribeGlass(Glass glass)
