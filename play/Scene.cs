@@ -250,11 +250,8 @@ public static class Scene
         Set(screen, "m_CommingSoon", soon.transform);
         Set(screen, "m_LevelChoose", levelChoose);
 
-        var item = Node("Chapter", null, typeof(UnityEngine.UI.Image), typeof(Button), typeof(ButtonClick), typeof(LevelsCategoryItem)).GetComponent<LevelsCategoryItem>();
-        Fill(item, new[] { "Lock" });
+        var item = Template<LevelsCategoryItem>("Chapter", "OnButtonClick", "Lock");
         Text("Label", Find(item, "Lock"), "LOCKED");
-        Wire(item.GetComponent<Button>(), item.OnButtonClick);
-        Resources.Register("Templates/Chapter", item.gameObject);
         Set(screen, "m_Prefab", item);
 
         Fill(screen);
@@ -271,12 +268,9 @@ public static class Scene
         Set(screen, "m_Content", Node("Content", scroll.transform).transform);
         Set(screen, "m_Game", gameState);
 
-        var item = Node("LevelItem", null, typeof(UnityEngine.UI.Image), typeof(Button), typeof(ButtonClick), typeof(LevelsItem)).GetComponent<LevelsItem>();
-        Fill(item, new[] { "Lock" });
+        var item = Template<LevelsItem>("LevelItem", "OnButtonClick", "Lock");
         Text("Label", Find(item, "Lock"), "LOCKED");
         foreach (var star in Get<GameObject[]>(item, "m_Stars")) star.AddComponent<UnityEngine.UI.Image>().sprite = Sprite("star");
-        Wire(item.GetComponent<Button>(), item.OnButtonClick);
-        Resources.Register("Templates/Level", item.gameObject);
         Set(screen, "m_Prefab", item);
 
         Fill(screen);
@@ -395,15 +389,22 @@ public static class Scene
 
     static GameObject CosmeticItem<T>(string name) where T : MonoBehaviour
     {
-        var item = Node(name, null, typeof(UnityEngine.UI.Image), typeof(Button), typeof(ButtonClick), typeof(T)).GetComponent<T>();
-        Fill(item, new[] { "PanelTimer" });
+        var item = Template<T>(name, "OnClick", "PanelTimer");
         Text("Label", Find(item, "PanelUnlocked"), "Unlocked");
         Text("Label", Find(item, "PanelLocked"), "Locked");
         Text("Label", Find(item, "PanelEquipped"), "Equipped");
         Find(item, "PanelTimerText").SetParent(Find(item, "PanelTimer"), false);
-        Wire(item.GetComponent<Button>(), (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), item, "OnClick"));
-        Resources.Register("Templates/" + name, item.gameObject);
         return item.gameObject;
+    }
+
+    /// <summary>A list entry's prefab: a button wired to the entry's handler, its parts filled.</summary>
+    static T Template<T>(string name, string handler, string hidden) where T : MonoBehaviour
+    {
+        var item = Node(name, null, typeof(UnityEngine.UI.Image), typeof(Button), typeof(ButtonClick), typeof(T)).GetComponent<T>();
+        Fill(item, new[] { hidden });
+        Wire(item.GetComponent<Button>(), (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), item, handler));
+        Resources.Register("Templates/" + name, item.gameObject);
+        return item;
     }
 
     // ---------------------------------------------------------------- items

@@ -70,6 +70,13 @@ public class ChallengeTests
         Assert.DoesNotContain("Draw a line", screen);
     }
 
+    static void Flip(Play play)
+    {
+        play.Tap("ButtonChallenge");
+        play.Tap("ButtonFlip");
+        play.Wait(1);
+    }
+
     [Fact]
     public void FlipScoresAnUprightLandingAndReviveKeepsTheScore()
     {
@@ -111,9 +118,7 @@ public class ChallengeTests
     public void ALossWithNoScoreRetriesAtOnce()
     {
         using var play = new Play();
-        play.Tap("ButtonChallenge");
-        play.Tap("ButtonFlip");
-        play.Wait(1);
+        Flip(play);
         play.Do("drag 0,-3 0.2,0");
         var screen = play.Wait(4);
         Assert.DoesNotContain("ButtonRevive", screen);
@@ -124,9 +129,7 @@ public class ChallengeTests
     public void AFlipScoresOnePointAndOneMorePerFullTurnPastHundredDegrees()
     {
         using var play = new Play();
-        play.Tap("ButtonChallenge");
-        play.Tap("ButtonFlip");
-        play.Wait(1);
+        Flip(play);
         var flip = (Flip)GameController.Instance.mode;
         var glass = flip.levelTransform.GetComponentInChildren<Glass>();
         var score = 0;
