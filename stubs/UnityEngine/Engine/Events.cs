@@ -29,10 +29,6 @@ namespace UnityEngine.Events
             m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = call.Method.Name });
         }
 
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
-        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].m_Target;
-        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].m_MethodName;
-
         protected void InvokePersistent(object[] args)
         {
             foreach (var call in m_PersistentCalls.ToArray())
@@ -61,8 +57,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<UnityAction> m_Calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
 
         public void Invoke()
         {
@@ -77,8 +71,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
 
         public void Invoke(T0 arg0)
         {

@@ -32,11 +32,6 @@ namespace UnityEngine
             if (routine != null) routine.Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in m_Coroutines.ToArray()) if (co.m_Root == routine) co.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var co in m_Coroutines.ToArray()) co.Stop();
@@ -66,7 +61,6 @@ namespace UnityEngine
         internal enum Wait { Frame, Time, Realtime, EndOfFrame, Fixed, Other }
 
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Root;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         internal Wait m_Wait;
@@ -77,7 +71,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Root = routine;
             m_Stack.Push(routine);
         }
 
@@ -161,7 +154,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Console.Error.WriteLine(message); }
         public static void LogError(object message) { Console.Error.WriteLine("error: " + message); }
 
         public static void LogException(Exception e)

@@ -82,8 +82,6 @@ namespace UnityEngine
                     Engine.Send(mb, value ? "OnEnable" : "OnDisable");
             }
         }
-
-        public bool isActiveAndEnabled => m_Enabled && gameObject.activeInHierarchy;
     }
 
     public sealed class GameObject : Object

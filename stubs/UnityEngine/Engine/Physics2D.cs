@@ -353,7 +353,6 @@ namespace UnityEngine
         internal int m_StillSteps;
 
         public RigidbodyType2D bodyType { get { return m_BodyType; } set { m_BodyType = value; } }
-        public bool isKinematic { get { return m_BodyType == RigidbodyType2D.Kinematic; } set { m_BodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
         public bool simulated { get { return m_Simulated; } set { m_Simulated = value; } }
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
         public float angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }

@@ -15,7 +15,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         [SerializeField] private float m_OrthographicSize = 5;
-        [SerializeField] private bool m_Orthographic = true;
         [SerializeField] private CameraClearFlags m_ClearFlags = CameraClearFlags.SolidColor;
         [SerializeField] private Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 1);
         [SerializeField] private RenderTexture m_TargetTexture;
@@ -35,7 +34,6 @@ namespace UnityEngine
         }
 
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-        public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
         public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
         public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
@@ -114,8 +112,6 @@ namespace UnityEngine
             m_Pixels = new Color[width * height];
         }
 
-        public Color GetPixel(int x, int y) => m_Pixels[y * m_Width + x];
-        public void SetPixel(int x, int y, Color c) { m_Pixels[y * m_Width + x] = c; }
         public void Apply() { }
 
         /// <summary>Copies a block of the active RenderTexture into this texture at (destX, destY).</summary>
@@ -268,15 +264,13 @@ namespace UnityEngine
 
     public class AnimatorOverrideController : RuntimeAnimatorController { }
 
-    /// <summary>No animation plays; the controller and the last trigger are kept for whoever reads them.</summary>
+    /// <summary>No animation plays: the controller is kept, triggers change nothing.</summary>
     public class Animator : Behaviour
     {
         [SerializeField] private RuntimeAnimatorController m_Controller;
-        [NonSerialized] private string m_LastTrigger;
 
         public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
-        public string lastTrigger => m_LastTrigger;
-        public void SetTrigger(string name) { m_LastTrigger = name; }
+        public void SetTrigger(string name) { }
     }
 
     public class AudioClip : Object { }

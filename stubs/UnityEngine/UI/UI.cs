@@ -66,13 +66,11 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1;
         [SerializeField] private float m_Value;
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; } }
-        public float value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); } }
+        public float value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, 0, m_MaxValue); } }
     }
 
     public class ScrollRect : MonoBehaviour
