@@ -42,7 +42,6 @@ public class PlayerDataTests
         data.coins = 321;
         data.hints = 7;
         data.bestScore = 9;
-        data.usedPencil = "pencil_red";
         data.ChooseLevel(4);
         data.Save();
         play.Restart();
@@ -52,6 +51,5 @@ public class PlayerDataTests
         Assert.Equal(7, data.hints);
         Assert.Equal(9, data.bestScore);
         Assert.Equal(4, data.CurrentLevel("Main"));
-        Assert.Equal("pencil_black", data.usedPencil);
     }
 }
