@@ -13,7 +13,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
         static readonly List<Object> s_PendingDestroy = new List<Object>();
-        static readonly Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string), (MethodInfo, bool)> s_Messages = new Dictionary<(Type, string), (MethodInfo, bool)>();
         static int s_Loading;
         static float s_FixedAccumulator;
 
@@ -246,11 +246,11 @@ namespace UnityEngine
         /// at any access level; a thrown exception is logged and the loop goes on.</summary>
         internal static void Send(MonoBehaviour mb, string message, object arg = null)
         {
-            var method = Find(mb.GetType(), message);
+            var (method, takesArg) = Find(mb.GetType(), message);
             if (method == null) return;
             try
             {
-                var result = method.Invoke(mb, method.GetParameters().Length == 0 ? null : new[] { arg });
+                var result = method.Invoke(mb, takesArg ? new[] { arg } : null);
                 if (result is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
             }
             catch (Exception e)
@@ -259,21 +259,20 @@ namespace UnityEngine
             }
         }
 
-        static MethodInfo Find(Type type, string message)
+        /// <summary>The message method and whether it takes the argument, looked up once per type.</summary>
+        static (MethodInfo, bool) Find(Type type, string message)
         {
             if (s_Messages.TryGetValue((type, message), out var found)) return found;
-            for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            for (var t = type; t != null && t != typeof(MonoBehaviour) && found.Item1 == null; t = t.BaseType)
             {
                 foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (m.Name != message || m.GetParameters().Length > 1) continue;
-                    found = m;
+                    found = (m, m.GetParameters().Length == 1);
                     break;
                 }
-                if (found != null) break;
             }
-            s_Messages[(type, message)] = found;
-            return found;
+            return s_Messages[(type, message)] = found;
         }
 
         internal static bool Loading => s_Loading > 0;
