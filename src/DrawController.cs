@@ -38,7 +38,7 @@ public class DrawController : MonoSingleton<DrawController>
     /// </summary>
     public void ResetState()
     {
-        ClearLines();
+        m_IsDrawing = false;
         m_DrawMode = DrawMode.Normal;
         m_InkUsed = 0;
         m_IsTutorial = false;

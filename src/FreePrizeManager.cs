@@ -26,9 +26,7 @@ public class FreePrizeManager : MonoSingleton<FreePrizeManager>
             types[j] = swap;
         }
 
-        var values = new List<string>();
-        foreach (var type in types) values.Add(((int)type).ToString());
-        return string.Join(SEPARATOR.ToString(), values);
+        return string.Join(SEPARATOR, types.ConvertAll(type => (int)type));
     }
 
     public void CycleFromString(string cycle)
