@@ -67,10 +67,12 @@ public sealed class Play : IDisposable
         return Do("drag " + string.Join(" ", path.Select(p => FormattableString.Invariant($"{p.x},{p.y}"))));
     }
 
-    /// <summary>Wins a water level with its hint line and waits for the result's buttons.</summary>
-    public string Win(int level)
+    /// <summary>Wins a water level with its hint line and waits for the result's buttons; the free
+    /// prizes come in the cycle given, if any.</summary>
+    public string Win(int level, string prizeCycle = null)
     {
         Level(level);
+        if (prizeCycle != null) FreePrizeManager.Instance.CycleFromString(prizeCycle);
         DrawHint();
         return Wait(12);
     }

@@ -7,10 +7,7 @@ public class PrizeTests
     public void TheWheelPaysWhereItStopsAndOnceMoreAfterTheDoubleUpVideo()
     {
         using var play = new Play();
-        play.Level(2);
-        FreePrizeManager.Instance.CycleFromString("0");
-        play.DrawHint();
-        play.Wait(12);
+        play.Win(2, "0");
         var screen = play.Tap("ButtonGacha");
         Assert.Contains("[ad] rewarded video", screen);
         Assert.Contains("[Gacha]", screen);
@@ -40,10 +37,7 @@ public class PrizeTests
     public void TheCapsulePaysThePrizeDrawnAndOnceMoreAfterTheDoubleUpVideo()
     {
         using var play = new Play();
-        play.Level(2);
-        FreePrizeManager.Instance.CycleFromString("1");
-        play.DrawHint();
-        play.Wait(12);
+        play.Win(2, "1");
         Assert.Contains("[GachaBall]", play.Tap("ButtonGachaBall"));
         play.Wait(1);
         var before = PlayerData.Instance.coins + PlayerData.Instance.hints;

@@ -122,10 +122,7 @@ public class ResultTests
     public void AFreeCosmeticIsEquippedAndOwnedForADayAfterTheVideo()
     {
         using var play = new Play();
-        play.Level(2);
-        FreePrizeManager.Instance.CycleFromString("3");
-        play.DrawHint();
-        var screen = play.Wait(12);
+        var screen = play.Win(2, "3");
         Assert.Contains("ButtonFreeGlassPriceText: 2500", screen);
         screen = play.Tap("ButtonFreeGlass");
         Assert.Contains("[ad] rewarded video", screen);
