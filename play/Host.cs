@@ -232,15 +232,15 @@ public static class Host
             }
             else if (item.GetComponent<Pipe>() != null) text.AppendLine("  Pipe" + at + ", " + item.GetComponent<Pipe>().waterCounter + " drops to pour");
             else if (item.GetComponent<Glass>() != null) text.AppendLine("  " + DescribeGlass(item.GetComponent<Glass>()) + at);
-            else if (item.name == "Line")
+            else if (item.name == "Line" || item.name == "Hint")
             {
-                var points = item.GetComponent<EdgeCollider2D>().points;
+                var line = item.GetComponent<LineRenderer>();
+                var last = line.positionCount - 1;
                 float length = 0;
-                for (int i = 1; i < points.Length; i++) length += Vector2.Distance(points[i - 1], points[i]);
-                text.AppendLine("  Line from " + points[0] + " to " + points[points.Length - 1] + ", " + length.ToString("0.0", CultureInfo.InvariantCulture)
-                    + " long, ink " + item.GetComponent<SpriteRenderer>().color);
+                for (int i = 1; i <= last; i++) length += Vector2.Distance(line.GetPosition(i - 1), line.GetPosition(i));
+                var ends = " from " + (Vector2)line.GetPosition(0) + " to " + (Vector2)line.GetPosition(last) + ", " + length.ToString("0.0", CultureInfo.InvariantCulture) + " long";
+                text.AppendLine(item.name == "Hint" ? "  Hint path" + ends : "  Line" + ends + ", ink " + line.startColor);
             }
-            else if (item.name == "Hint") text.AppendLine("  Hint path of " + item.childCount + " dots from " + (Vector2)item.GetChild(0).position + " to " + (Vector2)item.GetChild(item.childCount - 1).position);
             else if (item.gameObject.activeSelf) text.AppendLine("  " + item.name.Replace("(Clone)", "") + at);
         }
         if (drops > 0) text.AppendLine("  Water: " + drops + " drops" + water);

@@ -201,16 +201,16 @@ public static class Scene
 
     static void HintButtons(Component screen, string priceField, UnityEngine.Events.UnityAction onHint)
     {
-        var group = Button("ButtonHint01", screen.transform);
-        var hint = Button("ButtonHint", group.transform, onHint);
+        var group = Button("ButtonHint01", screen.transform, onHint);
+        var hint = Node("ButtonHint", group.transform);
         var panel = Node("TextHintPanel", hint.transform);
         Set(screen, "m_TextHintCount", Text("TextHintCount", panel.transform));
-        var buy = Button("ButtonHintBuy", group.transform, onHint);
+        var buy = Node("ButtonHintBuy", group.transform);
         Set(screen, priceField, Text("TextHintPrice", buy.transform));
         Set(screen, "m_ButtonHint01", group);
-        Set(screen, "m_ButtonHint", hint.gameObject);
+        Set(screen, "m_ButtonHint", hint);
         Set(screen, "m_TextHintPanel", panel);
-        Set(screen, "m_ButtonHintBuy", buy.gameObject);
+        Set(screen, "m_ButtonHintBuy", buy);
     }
 
     // ---------------------------------------------------------------- root screens
@@ -219,10 +219,8 @@ public static class Scene
     {
         var menu = Screen<Menu>("Menu", null);
         Panels(menu);
-        Text("Title", menu.transform, "DRAW THE WATER");
         var glass = GlassItem();
         glass.transform.SetParent(menu.transform, false);
-        glass.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         Set(menu, "m_Glass", glass);
         Set(menu, "m_GameState", gameState);
         Button("ButtonStart", menu.transform, menu.OnButtonStart, "PLAY");

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The player presses, drags and releases to draw one line in the pencil's ink colour. The line is a
-/// static EdgeCollider2D in the level; its length is the ink used, up to the level's ink.
+/// LineRenderer with a static EdgeCollider2D on the same points; its length is the ink used, up to
+/// the level's ink.
 /// </summary>
 public class DrawController : MonoSingleton<DrawController>
 {
@@ -19,7 +20,6 @@ public class DrawController : MonoSingleton<DrawController>
     /// </summary>
     public const float INK_PER_UNIT = 10;
     private const float MIN_SEGMENT = 0.1f;
-    private const float HINT_DOT_SPACING = 0.25f;
 
     private DrawMode m_DrawMode;
     private float m_InkUsed;
@@ -28,6 +28,7 @@ public class DrawController : MonoSingleton<DrawController>
     private bool m_HasDrawn;
     private List<Vector2> m_Points = new List<Vector2>();
     private EdgeCollider2D m_Line;
+    private LineRenderer m_LineRenderer;
     private GameObject m_Hint;
 
     public float InkUsed { get { return m_InkUsed; } }
@@ -92,13 +93,15 @@ public class DrawController : MonoSingleton<DrawController>
         var pencil = MonoSingleton<CosmeticDatabase>.Instance.GetPencil(PlayerData.Instance.usedPencil);
         var line = new GameObject("Line");
         line.transform.SetParent(mode.levelTransform, false);
-        line.AddComponent<SpriteRenderer>().color = pencil.inkColor;
+        m_LineRenderer = line.AddComponent<LineRenderer>();
+        m_LineRenderer.startColor = m_LineRenderer.endColor = pencil.inkColor;
         m_Line = line.AddComponent<EdgeCollider2D>();
 
         m_Points.Clear();
         m_Points.Add(point);
         m_Points.Add(point);
         m_Line.points = m_Points.ToArray();
+        SetPositions(m_LineRenderer, m_Points);
         m_IsDrawing = true;
 
         mode.OnPreSimulationStarted();
@@ -121,6 +124,7 @@ public class DrawController : MonoSingleton<DrawController>
         m_Points.Add(last + (point - last).normalized * length);
         m_InkUsed += length * INK_PER_UNIT;
         m_Line.points = m_Points.ToArray();
+        SetPositions(m_LineRenderer, m_Points);
     }
 
     /// <summary>
@@ -139,12 +143,13 @@ public class DrawController : MonoSingleton<DrawController>
         }
 
         m_Line = null;
+        m_LineRenderer = null;
         m_Hint = null;
         m_IsDrawing = false;
     }
 
     /// <summary>
-    /// Draws the level's hint path as dots, a guide with no collider.
+    /// Draws the level's hint path as a faint line, a guide with no collider.
     /// </summary>
     public void Hint()
     {
@@ -162,23 +167,17 @@ public class DrawController : MonoSingleton<DrawController>
 
         m_Hint = new GameObject("Hint");
         m_Hint.transform.SetParent(mode.levelTransform, false);
-        AddHintDot(path[0]);
-        for (var i = 1; i < path.Length; i++)
-        {
-            var distance = Vector2.Distance(path[i - 1], path[i]);
-            var dots = Mathf.Max(1, Mathf.CeilToInt(distance / HINT_DOT_SPACING));
-            for (var d = 1; d <= dots; d++)
-            {
-                AddHintDot(Vector2.Lerp(path[i - 1], path[i], (float)d / dots));
-            }
-        }
+        var hint = m_Hint.AddComponent<LineRenderer>();
+        hint.startColor = hint.endColor = new Color(1, 1, 1, 0.5f);
+        SetPositions(hint, path);
     }
 
-    private void AddHintDot(Vector2 point)
+    private static void SetPositions(LineRenderer line, IList<Vector2> points)
     {
-        var dot = new GameObject("Dot");
-        dot.transform.SetParent(m_Hint.transform, false);
-        dot.transform.localPosition = point.ToVector3();
-        dot.AddComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0.5f);
+        line.positionCount = points.Count;
+        for (var i = 0; i < points.Count; i++)
+        {
+            line.SetPosition(i, points[i].ToVector3());
+        }
     }
 }

@@ -17,6 +17,11 @@ public class GameController : MonoSingleton<GameController>
 
     private Mode m_Mode;
     private int m_Level;
+    private bool m_IsFinished;
+    private bool m_IsCompleted;
+    private bool m_IsSimulated;
+    private bool m_IsHintShown;
+    private bool m_IsRetrying;
 
     public UnityEvent retry { get { return m_Retry; } }
     public UnityEvent home { get { return m_Home; } }
@@ -26,11 +31,11 @@ public class GameController : MonoSingleton<GameController>
     public Mode mode { get { return m_Mode; } }
     public int level { get { return m_Level; } }
 
-    public bool isFinished { get; private set; }
-    public bool isCompleted { get; private set; }
-    public bool isSimulated { get; private set; }
-    public bool isHintShown { get; private set; }
-    public bool isRetrying { get; private set; }
+    public bool isFinished { get { return m_IsFinished; } }
+    public bool isCompleted { get { return m_IsCompleted; } }
+    public bool isSimulated { get { return m_IsSimulated; } }
+    public bool isHintShown { get { return m_IsHintShown; } }
+    public bool isRetrying { get { return m_IsRetrying; } }
 
     public void StartGame(string name, int level, bool showHint)
     {
@@ -66,12 +71,12 @@ public class GameController : MonoSingleton<GameController>
         switch (m_Mode.OnUpdate())
         {
             case eModeResult.Completed:
-                isFinished = true;
-                isCompleted = true;
+                m_IsFinished = true;
+                m_IsCompleted = true;
                 m_Mode.OnCompleted();
                 break;
             case eModeResult.Failed:
-                isFinished = true;
+                m_IsFinished = true;
                 Retry();
                 break;
         }
@@ -79,13 +84,13 @@ public class GameController : MonoSingleton<GameController>
 
     public void StartSimulation()
     {
-        isSimulated = true;
+        m_IsSimulated = true;
         m_Mode.OnSimulationStarted();
     }
 
     public void ShowHint()
     {
-        isHintShown = true;
+        m_IsHintShown = true;
         m_Mode.ShowHint();
     }
 
@@ -96,7 +101,7 @@ public class GameController : MonoSingleton<GameController>
 
     public void Retry()
     {
-        isRetrying = true;
+        m_IsRetrying = true;
         m_Retry.Invoke();
     }
 
@@ -154,10 +159,10 @@ public class GameController : MonoSingleton<GameController>
 
     private void ResetFlags()
     {
-        isFinished = false;
-        isCompleted = false;
-        isSimulated = false;
-        isHintShown = false;
-        isRetrying = false;
+        m_IsFinished = false;
+        m_IsCompleted = false;
+        m_IsSimulated = false;
+        m_IsHintShown = false;
+        m_IsRetrying = false;
     }
 }

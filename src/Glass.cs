@@ -1,9 +1,8 @@
-using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
-/// The glass to fill: its volume comes from the drops resting inside it, and it smiles once full.
+/// The glass to fill: its volume comes from the live drops inside it, and it smiles once full.
 /// Its face follows the play: excited in a throw, smiling, dying.
 /// </summary>
 [RequireComponent(typeof(Rigidbody2D))]
@@ -23,9 +22,7 @@ public class Glass : Item
     /// </summary>
     [SerializeField] private float m_InnerHalfWidth = 0.6f;
     [SerializeField] private float m_InnerHeight = 1.6f;
-    [SerializeField] private float m_FlipMass = 1;
 
-    private HashSet<WaterDrop> m_Touching = new HashSet<WaterDrop>();
     private float m_Volume;
     private bool m_IsSmiling;
     private bool m_IsExcited;
@@ -50,27 +47,6 @@ public class Glass : Item
         m_Animator.runtimeAnimatorController = glass.LoadAnimator();
     }
 
-    private void FixedUpdate()
-    {
-        // Contacts are collected again by each physics step.
-        m_Touching.Clear();
-    }
-
-    private void OnCollisionStay2D(Collision2D collision)
-    {
-        var drop = collision.gameObject.GetComponent<WaterDrop>();
-        if (drop == null)
-        {
-            return;
-        }
-
-        var local = transform.InverseTransformPoint(drop.transform.position);
-        if (Mathf.Abs(local.x) < m_InnerHalfWidth && local.y < m_InnerHeight / 2)
-        {
-            m_Touching.Add(drop);
-        }
-    }
-
     private void Update()
     {
         if (m_IsFlipMode)
@@ -78,8 +54,17 @@ public class Glass : Item
             return;
         }
 
-        m_Touching.RemoveWhere(drop => drop == null);
-        m_Volume = (float)m_Touching.Count / m_Capacity;
+        var inside = 0;
+        foreach (var drop in WaterDrop.drops)
+        {
+            var local = transform.InverseTransformPoint(drop.transform.position);
+            if (Mathf.Abs(local.x) < m_InnerHalfWidth && Mathf.Abs(local.y) < m_InnerHeight / 2)
+            {
+                inside++;
+            }
+        }
+
+        m_Volume = (float)inside / m_Capacity;
 
         if (m_Volume >= 1 && !m_IsSmiling)
         {
@@ -93,12 +78,11 @@ public class Glass : Item
     }
 
     /// <summary>
-    /// Flip throws the glass itself: it no longer fills, and it weighs its flip mass.
+    /// Flip throws the glass itself: it no longer fills.
     /// </summary>
     public void SetupInFlipMode()
     {
         m_IsFlipMode = true;
-        m_Body.mass = m_FlipMass;
     }
 
     public void ForceExcited()

@@ -52,6 +52,11 @@ public class LevelChoose : GState
     {
         base.Enter(stateName);
 
+        if (stateName == "Game")
+        {
+            m_Chapter = MonoSingleton<LevelController>.Instance.GetLevelChapter(m_Game.level);
+        }
+
         int startLevel = (m_Chapter - 1) * 10 + 1;
         int endLevel = m_Chapter * 10;
         int sumStars = 0;

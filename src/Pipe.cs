@@ -18,6 +18,8 @@ public class Pipe : Item
     /// </summary>
     public int waterCounter;
 
+    private bool m_IsOpened;
+
     public override void Deserialize(LevelItemData data)
     {
         base.Deserialize(data);
@@ -26,7 +28,19 @@ public class Pipe : Item
 
     public void Open()
     {
+        m_IsOpened = true;
         StartCoroutine(IEPour());
+    }
+
+    /// <summary>
+    /// Hiding the level ends the pour; an opened pipe goes on pouring when the level shows again.
+    /// </summary>
+    private void OnEnable()
+    {
+        if (m_IsOpened && waterCounter > 0)
+        {
+            StartCoroutine(IEPour());
+        }
     }
 
     private IEnumerator IEPour()

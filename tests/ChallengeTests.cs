@@ -26,8 +26,8 @@ public class ChallengeTests
         Assert.Contains("LevelText: 2/3", screen);
         Assert.Equal(1, PlayerData.Instance.LevelStars("DontDrop", 1));
 
-        screen = play.Tap("ButtonHint");
-        Assert.Contains("Hint path of", screen);
+        screen = play.Tap("ButtonHint01");
+        Assert.Contains("Hint path from", screen);
         Assert.Equal(5, PlayerData.Instance.coins);
         play.DrawHint();
         screen = play.Wait(9);
@@ -47,6 +47,10 @@ public class ChallengeTests
         play.Do("drag -4,9 -3,9");
         Assert.Contains("20 drops to pour", play.Wait(4));
         Assert.False(GameController.Instance.isCompleted);
+
+        play.Do("drag -1,1.5 5,1.0");
+        Assert.Contains("20 drops to pour", play.Wait(8));
+        Assert.Equal(100, PlayerData.Instance.coins);
         Assert.Equal(1, PlayerData.Instance.CurrentLevel("DontDrop"));
     }
 

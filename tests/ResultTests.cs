@@ -27,7 +27,9 @@ public class ResultTests
         Assert.Equal(10, PlayerData.Instance.CurrentLevel("Main"));
         screen = play.Tap("ButtonNext");
         Assert.Contains("Message: Collect 20 stars to unlock more levels.", screen);
-        Assert.StartsWith("[Level Choose]", play.Tap("ButtonOk"));
+        screen = play.Tap("ButtonOk");
+        Assert.StartsWith("[Level Choose]", screen);
+        Assert.Contains("LevelText: LEVEL 1-10", screen);
     }
 
     [Fact]

@@ -11,7 +11,7 @@ public class WaterLevelTests
         Assert.Contains("TextLevel: Level 1", screen);
         Assert.Contains("TextPercentInk: 100%", screen);
         Assert.Contains("StarImages3 <StarActive>", screen);
-        Assert.Contains("Hint path of", screen);
+        Assert.Contains("Hint path from", screen);
         Assert.Contains("ButtonHint01(greyed)", screen);
 
         screen = play.DrawHint();
@@ -69,34 +69,40 @@ public class WaterLevelTests
         using var play = new Play();
         play.Level(2);
         Assert.DoesNotContain("Hint path", play.Screen);
-        var screen = play.Tap("ButtonHint");
-        Assert.Contains("Hint path of", screen);
+        var screen = play.Tap("ButtonHint01");
+        Assert.Contains("Hint path from", screen);
         Assert.Contains("Hints: 4", screen);
-        screen = play.Tap("ButtonHint");
-        Assert.Contains("Message: Can't show hint at this moment", screen);
-        play.Tap("ButtonOk");
+        Assert.Equal("ButtonHint01 is greyed out", play.Do("tap ButtonHint01"));
         Assert.Equal(4, PlayerData.Instance.hints);
 
         play.Tap("ButtonHome");
         PlayerData.Instance.hints = 0;
         play.Tap("ButtonStart");
-        screen = play.Tap("ButtonHintBuy");
-        Assert.Contains("Hint path of", screen);
+        screen = play.Tap("ButtonHint01");
+        Assert.Contains("Hint path from", screen);
         Assert.Equal(0, PlayerData.Instance.coins);
 
         play.Tap("ButtonHome");
         play.Tap("ButtonStart");
-        play.DrawHint(new Vector2(-4, 9));
-        Assert.Contains("Can't show hint", play.Tap("ButtonHintBuy"));
-        play.Tap("ButtonOk");
-        play.Tap("ButtonRetry");
-        Assert.StartsWith("[Shop Coin]", play.Tap("ButtonHintBuy"));
+        Assert.StartsWith("[Shop Coin]", play.Tap("ButtonHint01"));
         Assert.Equal(0f, Time.timeScale);
         screen = play.Tap("ButtonBack");
         Assert.Contains("TextLevel: Level 2", screen);
         Assert.Contains("Pipe at", screen);
         Assert.Equal(1f, Time.timeScale);
         Assert.DoesNotContain("Hint path", screen);
+    }
+
+    [Fact]
+    public void ThePourGoesOnAfterTheCoinShop()
+    {
+        using var play = new Play();
+        play.Level(1);
+        play.DrawHint();
+        play.Wait(0.5f);
+        play.Tap("PanelCoins");
+        play.Tap("ButtonBack");
+        Assert.Contains("[Result]", play.Wait(20));
     }
 
     [Fact]

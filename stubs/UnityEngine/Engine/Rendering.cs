@@ -260,6 +260,20 @@ namespace UnityEngine
         public Color color { get { return m_Color; } set { m_Color = value; } }
     }
 
+    /// <summary>Keeps the line's points and colours; nothing is drawn.</summary>
+    public class LineRenderer : Renderer
+    {
+        [SerializeField] private Vector3[] m_Positions = new Vector3[0];
+        [SerializeField] private Color m_StartColor = Color.white;
+        [SerializeField] private Color m_EndColor = Color.white;
+
+        public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, value); } }
+        public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
+        public Color endColor { get { return m_EndColor; } set { m_EndColor = value; } }
+        public Vector3 GetPosition(int index) => m_Positions[index];
+        public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
+    }
+
     public class RuntimeAnimatorController : Object { }
 
     public class AnimatorOverrideController : RuntimeAnimatorController { }
