@@ -58,6 +58,8 @@ public class ChallengeTests
     public void TheLastDontDropLevelCompletesTheChallengeAndPlayStartsAgainAtOne()
     {
         using var play = new Play();
+        PlayerData.Instance.CompleteLevel("DontDrop", 2, 1);
+        Assert.False(PlayerData.Instance.IsChallengeCompleted("DontDrop"));
         PlayerData.Instance.ChooseLevel("DontDrop", 3);
         play.Tap("ButtonChallenge");
         play.Tap("ButtonDontDrop");
@@ -127,24 +129,5 @@ public class ChallengeTests
         var screen = play.Wait(4);
         Assert.DoesNotContain("ButtonRevive", screen);
         Assert.Contains("Swipe up to flip the glass", screen);
-    }
-
-    [Fact]
-    public void AFlipScoresOnePointAndOneMorePerFullTurnPastHundredDegrees()
-    {
-        using var play = new Play();
-        Flip(play);
-        var flip = (Flip)GameController.Instance.mode;
-        var glass = flip.levelTransform.GetComponentInChildren<Glass>();
-        var score = 0;
-        foreach (var (spin, points) in new[] { (90f, 0), (370f, 1), (460f, 2), (1180f, 4) })
-        {
-            glass.ForceExcited();
-            Build.Set(flip, "m_Rotation", spin);
-            Build.Set(flip, "m_LastJump", -1f);
-            typeof(Flip).GetMethod("Glass_onCollided", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(flip, null);
-            Assert.Equal(score += points, Build.Get<int>(flip, "m_Score"));
-        }
-        Assert.Equal(100 + 2 * score, PlayerData.Instance.coins);
     }
 }

@@ -17,18 +17,24 @@ public sealed class Play : IDisposable
     readonly TextWriter m_Console = Console.Out;
     readonly string m_Folder = Path.Combine(Path.GetTempPath(), "water-tests", Guid.NewGuid().ToString("N"));
 
+    /// <summary>What the game printed as it last started.</summary>
+    public string Started { get; private set; }
+
     public Play()
     {
         Directory.CreateDirectory(m_Folder);
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", m_Folder);
         Console.SetOut(m_Output);
         Host.Start();
+        Started = m_Output.ToString();
     }
 
     public void Restart()
     {
         PlayerPrefs.Save();
+        m_Output.GetStringBuilder().Clear();
         Host.Start();
+        Started = m_Output.ToString();
     }
 
     /// <summary>Runs a command; returns what the game printed and the screen after it.</summary>

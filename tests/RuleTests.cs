@@ -35,19 +35,12 @@ public class RuleTests
     }
 
     [Fact]
-    public void TheFirstCosmeticOfEachKindIsOwnedAndATimedUnlockRunsOut()
+    public void TheFirstCosmeticOfEachKindIsOwnedAndAnUnlockWithoutDurationIsKept()
     {
         using var play = new Play();
         var db = CosmeticDatabase.Instance;
         Assert.True(db.HasWater("water_blue") && db.HasGlass("glass_classic") && db.HasPencil("pencil_black"));
         Assert.False(db.HasWater("water_pink") || db.HasGlass("glass_cat") || db.HasPencil("pencil_red"));
-
-        db.UnlockWater("water_pink", 3600);
-        Assert.True(db.HasWater("water_pink"));
-        Assert.InRange(db.GetWaterUnlockLimitedDuration("water_pink"), 3599, 3600);
-        PlayerPrefsX.SetLong("Cosmetic.LimitStart.Water.water_pink", System.DateTime.UtcNow.Ticks / 10000000 - 3600);
-        Assert.False(db.HasWater("water_pink"));
-        Assert.Equal(0, db.GetWaterUnlockLimitedDuration("water_pink"));
 
         db.UnlockWater("water_gold");
         Assert.True(db.HasWater("water_gold"));

@@ -90,17 +90,22 @@ public class ShopTests
     }
 
     [Fact]
-    public void ATimedUnlockCountsDownAndRevertsWhenItEnds()
+    public void ATimedUnlockCountsDownAndRevertsToTheFirstWhenItEnds()
     {
         using var play = new Play();
-        CosmeticDatabase.Instance.UnlockPencil("pencil_rainbow", 3);
+        CosmeticDatabase.Instance.UnlockPencil("pencil_rainbow", 3600);
         PlayerData.Instance.usedPencil = "pencil_rainbow";
+        PlayerData.Instance.Save();
         play.Tap("ButtonShopCosmetic");
         var screen = play.Tap("TabPencil");
-        Assert.Contains("PanelTimerText: 00:00:0", screen);
+        Assert.Matches("PanelTimerText: (01:00:00|00:59:5)", screen);
         Assert.Contains("Label: Equipped", screen);
-        System.Threading.Thread.Sleep(3100);
-        screen = play.Wait(0.1f);
+
+        PlayerPrefsX.SetLong("Cosmetic.LimitStart.Pencil.pencil_rainbow", System.DateTime.UtcNow.Ticks / 10000000 - 3600);
+        play.Restart();
+        Assert.Equal("pencil_black", PlayerData.Instance.usedPencil);
+        play.Tap("ButtonShopCosmetic");
+        screen = play.Tap("TabPencil");
         Assert.DoesNotContain("PanelTimerText", screen);
         Assert.False(CosmeticDatabase.Instance.HasPencil("pencil_rainbow"));
     }
@@ -109,6 +114,7 @@ public class ShopTests
     public void AdsShowUntilTheRemoveAdsPurchaseWhichIsKeptAfterARestart()
     {
         using var play = new Play();
+        Assert.Contains("[ad] banner", play.Started);
         play.Win(3);
         Assert.Contains("[ad] interstitial", play.Tap("ButtonNext"));
         play.Tap("ButtonHome");
@@ -126,7 +132,7 @@ public class ShopTests
 
         play.Restart();
         Assert.True(PlayerData.Instance.isRemoveAd);
-        Assert.DoesNotContain("[ad] banner", play.Do("screen"));
+        Assert.DoesNotContain("[ad] banner", play.Started);
         Assert.DoesNotContain("ButtonAds", play.Screen);
     }
 }

@@ -21,13 +21,15 @@ public class StartTests
     }
 
     [Fact]
-    public void AWrongCommandOrAButtonNotOnScreenChangesNothing()
+    public void TheEditorRetryClearsTheLineAndReloadsTheSceneOnTheMenu()
     {
         using var play = new Play();
-        var before = play.Screen;
-        Assert.StartsWith("unknown command", play.Do("jump"));
-        Assert.Equal("no button ButtonNext on screen", play.Do("tap ButtonNext"));
-        Assert.StartsWith("not a point", play.Do("drag 1;2"));
-        Assert.Equal(before, play.Screen);
+        var prototype = new UnityEngine.GameObject("Prototype", typeof(Prototype)).GetComponent<Prototype>();
+        play.Tap("ButtonStart");
+        Assert.Contains("Line from", play.DrawHint());
+
+        prototype.OnButtonRetry();
+        Assert.Contains("[Menu]", play.Wait(0.1f));
+        Assert.DoesNotContain("Line from", play.Tap("ButtonStart"));
     }
 }

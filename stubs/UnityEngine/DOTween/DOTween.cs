@@ -10,7 +10,7 @@ namespace DG.Tweening
 
     public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad, InBack, OutBack, InOutQuint, OutBounce }
 
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum RotateMode { Fast, LocalAxisAdd }
 
     /// <summary>A tween or sequence. Plays automatically from the next tick; killed when it ends.</summary>
     public abstract class Tween
@@ -301,7 +301,6 @@ namespace DG.Tweening
                 return f =>
                 {
                     if (mode == RotateMode.LocalAxisAdd) target.rotation = q * Quaternion.Euler(endValue * f);
-                    else if (mode == RotateMode.WorldAxisAdd) target.rotation = Quaternion.Euler(endValue * f) * q;
                     else target.rotation = Quaternion.Euler(f == 1 ? endValue : start + change * f);
                 };
             });

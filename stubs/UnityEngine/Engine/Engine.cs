@@ -98,7 +98,6 @@ namespace UnityEngine
             foreach (var mb in Behaviours.ToArray()) if (Runs(mb)) Send(mb, "Update");
             Resume(Coroutine.Wait.Frame);
             DG.Tweening.DOTween.Tick(Time.deltaTime, Time.unscaledDeltaTime);
-            foreach (var mb in Behaviours.ToArray()) if (Runs(mb)) Send(mb, "LateUpdate");
             Resume(Coroutine.Wait.EndOfFrame);
 
             FlushDestroy();

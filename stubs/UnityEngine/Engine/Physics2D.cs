@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
+    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1 }
     public enum ForceMode2D { Force = 0, Impulse = 1 }
 
     public static class Physics2D
@@ -33,7 +33,7 @@ namespace UnityEngine
 
         sealed class Contact { public int part; public Shape shape; public Vector2 n, arm, vs; public float target, normalMass, tangentMass, pn, pt; }
 
-        struct Touching { public Rigidbody2D body, other; public Vector2 relativeVelocity; }
+        struct Touching { public Rigidbody2D body, other; }
 
         /// <summary>Pairs by reference: a destroyed collider equals null under Unity's ==.</summary>
         sealed class PairComparer : IEqualityComparer<(Collider2D, Collider2D)>
@@ -87,8 +87,8 @@ namespace UnityEngine
             // Each side's object (its body's, or the collider's when it has none) hears of the other side.
             foreach (var (message, (mine, theirs), t) in events)
             {
-                Send(t.body.gameObject, message, new Collision2D { collider = theirs, otherCollider = mine, rigidbody = t.other, relativeVelocity = t.relativeVelocity });
-                Send((t.other?.gameObject) ?? theirs.gameObject, message, new Collision2D { collider = mine, otherCollider = theirs, rigidbody = t.body, relativeVelocity = -t.relativeVelocity });
+                Send(t.body.gameObject, message, new Collision2D { collider = theirs, rigidbody = t.other });
+                Send((t.other?.gameObject) ?? theirs.gameObject, message, new Collision2D { collider = mine, rigidbody = t.body });
             }
         }
 
@@ -250,7 +250,6 @@ namespace UnityEngine
             Vector2 pos = rb.position, v = Cap(rb.m_Velocity + (gravity * rb.gravityScale + rb.m_Force * invM) * dt);
             float w = (rb.m_AngularVelocity * Mathf.Deg2Rad + rb.m_Torque * invI * dt) / (1 + dt * AngularDrag);
             float deg = rb.m_Rotation;
-            Vector2 v0 = v;
             rb.m_Force = Vector2.zero; rb.m_Torque = 0;
 
             // Contacts, speculative ones included: every particle and shape that can meet this step.
@@ -329,7 +328,7 @@ namespace UnityEngine
             {
                 var part = parts[c.part];
                 if (Closest(c.shape, pos + Rotate(part.local, deg * Mathf.Deg2Rad), c.n, true, out _) - part.radius > Touch) continue;
-                touching[(part.collider, c.shape.collider)] = new Touching { body = rb, other = c.shape.body, relativeVelocity = c.shape.vel - v0 };
+                touching[(part.collider, c.shape.collider)] = new Touching { body = rb, other = c.shape.body };
             }
 
             rb.m_Velocity = v;
@@ -447,13 +446,11 @@ namespace UnityEngine
         public float edgeRadius { get { return m_EdgeRadius; } set { m_EdgeRadius = value; } }
     }
 
-    /// <summary>A collision as one side sees it: collider is the other side's, otherCollider its own.</summary>
+    /// <summary>A collision as one side sees it: collider is the other side's.</summary>
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody { get; internal set; }
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Vector2 relativeVelocity { get; internal set; }
     }
 }

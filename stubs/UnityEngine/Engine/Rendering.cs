@@ -6,7 +6,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { SolidColor = 2 }
     public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
     public enum RenderTextureFormat { ARGB32 = 0 }
     public enum RenderTextureReadWrite { Default = 0 }
@@ -289,21 +289,14 @@ namespace UnityEngine
 
     public class AudioClip : Object { }
 
-    /// <summary>No sound plays; mute and the clips played are kept.</summary>
+    /// <summary>No sound plays; mute is kept.</summary>
     public class AudioSource : Behaviour
     {
         [SerializeField] private bool m_Mute;
-        [SerializeField] private AudioClip m_Clip;
-        [NonSerialized] private int m_PlayCount;
 
         public bool mute { get { return m_Mute; } set { m_Mute = value; } }
-        public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
-        public int playCount => m_PlayCount;
 
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (!m_Mute) m_PlayCount++;
-        }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
         public void Stop() { }
     }

@@ -13,7 +13,7 @@ namespace UnityEngine.Purchasing
         public override string ToString() => m_Id;
     }
 
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
     public class IAPButton : MonoBehaviour
     {
