@@ -76,13 +76,6 @@ public class ChallengeTests
         Assert.DoesNotContain("Draw a line", screen);
     }
 
-    static void Flip(Play play)
-    {
-        play.Tap("ButtonChallenge");
-        play.Tap("ButtonFlip");
-        play.Wait(1);
-    }
-
     [Fact]
     public void FlipScoresAnUprightLandingAndReviveKeepsTheScore()
     {
@@ -124,7 +117,9 @@ public class ChallengeTests
     public void ALossWithNoScoreRetriesAtOnce()
     {
         using var play = new Play();
-        Flip(play);
+        play.Tap("ButtonChallenge");
+        play.Tap("ButtonFlip");
+        play.Wait(1);
         play.Do("drag 0,-3 0.2,0");
         var screen = play.Wait(4);
         Assert.DoesNotContain("ButtonRevive", screen);
