@@ -98,7 +98,7 @@ public class GAdManager : MonoSingleton<GAdManager>
 
     private void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
-        // Runs the fail callback stored by the last ShowVideo, or nothing if none was given.
+        // Runs the fail callback of a ShowVideo whose video has not closed yet, or nothing if none is.
         if (m_VideoFail != null)
         {
             m_VideoFail();
@@ -134,6 +134,9 @@ public class GAdManager : MonoSingleton<GAdManager>
                 m_VideoFail();
             }
         }
+        // A show's callbacks run once; a reload that fails later belongs to no caller.
+        m_VideoSuccess = null;
+        m_VideoFail = null;
     }
 
     private void HandleRewardBasedVideoRewarded(object sender, Reward args)

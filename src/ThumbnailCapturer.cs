@@ -42,6 +42,7 @@ public class ThumbnailCapturer : MonoBehaviour
         float aspect = camera.aspect;
         float orthographicSize = camera.orthographicSize;
         var clearFlags = camera.clearFlags;
+        var backgroundColor = camera.backgroundColor;
         float oldPosZ = camera.transform.position.z;
 
         // In portrait the size is scaled by the aspect so the square keeps the full width; e.g.
@@ -81,6 +82,7 @@ public class ThumbnailCapturer : MonoBehaviour
 
         camera.orthographicSize = orthographicSize;
         camera.clearFlags = clearFlags;
+        camera.backgroundColor = backgroundColor;
         camera.transform.position = new Vector3( camera.transform.position.x, camera.transform.position.y, oldPosZ );
 
         return tex;

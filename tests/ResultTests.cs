@@ -95,8 +95,6 @@ public class ResultTests
         var result = play.State<MainMode.Result>("Result");
         GameObject Shown(string cycle)
         {
-            foreach (var name in new[] { "ButtonGacha", "ButtonGachaBall", "ButtonFreeWater", "ButtonFreeGlass", "ButtonFreePen" })
-                Build.Find(result, name).gameObject.SetActive(false);
             FreePrizeManager.Instance.CycleFromString(cycle);
             result.Enter("Game");
             foreach (var name in new[] { "ButtonGacha", "ButtonGachaBall", "ButtonFreeWater", "ButtonFreeGlass", "ButtonFreePen" })

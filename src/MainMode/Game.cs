@@ -165,6 +165,10 @@ namespace MainMode {
         }            
 
         void UpdateStar() {
+            if (LevelController.Instance.metadata == null) {
+                return;
+            }
+
             int star = m_MainMode.GetStarReceived();
             for (int i = 0; i < m_StarImages.Length; i++) {
                 // Stars with index below the received count use the active sprite, so 2 stars

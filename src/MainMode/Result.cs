@@ -292,6 +292,11 @@ namespace MainMode {
                 }
             }
 
+            // Hides the prize button an earlier result chose, so only the one chosen here can show.
+            foreach (GameObject button in new GameObject[] { m_ButtonGacha, m_ButtonGachaBall, m_ButtonFreeWater, m_ButtonFreeGlass, m_ButtonFreePen }) {
+                button.SetActive(false);
+            }
+
             if (m_ButtonFreePrize != null) {
                 m_ButtonFreePrize.SetActive(active);
             }
