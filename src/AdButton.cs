@@ -32,20 +32,20 @@ public class AdButton : MonoBehaviour
         switch (m_Type)
         {
             case eProductType.Bundle:
-                m_TextCoin.text = 3000.ToString();
-                m_TextHint.text = 15.ToString();
+                m_TextCoin.text = Config.IAP.Bundle.Coins.ToString();
+                m_TextHint.text = Config.IAP.Bundle.Hints.ToString();
                 break;
             case eProductType.Coin1:
-                m_TextCoin.text = 900.ToString();
+                m_TextCoin.text = Config.IAP.Coin1.Coins.ToString();
                 break;
             case eProductType.Coin2:
-                m_TextCoin.text = 5000.ToString();
+                m_TextCoin.text = Config.IAP.Coin2.Coins.ToString();
                 break;
             case eProductType.Coin3:
-                m_TextCoin.text = 11000.ToString();
+                m_TextCoin.text = Config.IAP.Coin3.Coins.ToString();
                 break;
             case eProductType.Coin4:
-                m_TextCoin.text = 24000.ToString();
+                m_TextCoin.text = Config.IAP.Coin4.Coins.ToString();
                 break;
         }
     }

@@ -36,8 +36,8 @@ public class ChapterChoose : GState
         for (int i = 1; i <= chapterTotalLevel; i++)
         {
             // Chapters are fixed at 10 levels: chapter 3 covers 21 to 30, with at most 30 stars.
-            int levelStart = (i - 1) * 10 + 1;
-            int levelEnd = i * 10;
+            int levelStart = (i - 1) * LevelController.LEVELS_PER_CHAPTER + 1;
+            int levelEnd = i * LevelController.LEVELS_PER_CHAPTER;
             bool isUnlocked = LevelController.Instance.IsChapterUnlocked(i);
 
             int totalStars = 0;
@@ -57,7 +57,7 @@ public class ChapterChoose : GState
                 index: i,
                 sprite: Assets.LevelPreview(levelStart, "thumbs_"),
                 title: string.Format(TITLE_FORMAT, levelStart, levelEnd),
-                star: string.Format(STAR_FORMAT, totalStars, 10 * 3),
+                star: string.Format(STAR_FORMAT, totalStars, LevelController.LEVELS_PER_CHAPTER * 3),
                 levelTotal: levelStart,
                 isUnlocked: isUnlocked
             );

@@ -168,12 +168,12 @@ public class CosmeticDatabase : MonoSingleton<CosmeticDatabase>
         long start = PlayerPrefsX.GetLong(CosmeticLimitedStartKey(type, name));
         // Ticks divided by 10,000,000 give whole seconds. An item is owned if it was unlocked for
         // good or its timed window has not yet ended.
-        return PlayerPrefs.HasKey(CosmeticKey(type, name)) || ((DateTime.UtcNow.Ticks / 10000000) - start) < duration;
+        return PlayerPrefs.HasKey(CosmeticKey(type, name)) || ((DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond) - start) < duration;
     }
 
     private long GetUnlockLimitedDuration(string type, string name)
     {
-        long now = DateTime.UtcNow.Ticks / 10000000;
+        long now = DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond;
         long start = PlayerPrefsX.GetLong(CosmeticLimitedStartKey(type, name));
         long duration = PlayerPrefsX.GetLong(CosmeticLimitedDurationKey(type, name));
         // Example: a 3600 second unlock started 1000 seconds ago leaves 2600; once it has run out
@@ -196,7 +196,7 @@ public class CosmeticDatabase : MonoSingleton<CosmeticDatabase>
     {
         PlayerPrefsX.SetLong(CosmeticLimitedDurationKey(type, id), duration);
         // A new timed unlock replaces the old start and duration, so time is restarted, not added.
-        PlayerPrefsX.SetLong(CosmeticLimitedStartKey(type, id), DateTime.UtcNow.Ticks / 10000000);
+        PlayerPrefsX.SetLong(CosmeticLimitedStartKey(type, id), DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond);
     }
 
     private void UseItem(string type, string name)

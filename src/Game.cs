@@ -70,7 +70,7 @@ public class Game : GState
         {
             case "Main":
                 // Show ads
-                if (level >= 3)
+                if (level >= Config.Ads.Interstitial.Enable)
                 {
                     App.ShowInterstitialAd(this);
                 }

@@ -57,12 +57,12 @@ public class LevelChoose : GState
             m_Chapter = MonoSingleton<LevelController>.Instance.GetLevelChapter(m_Game.level);
         }
 
-        int startLevel = (m_Chapter - 1) * 10 + 1;
-        int endLevel = m_Chapter * 10;
+        int startLevel = (m_Chapter - 1) * LevelController.LEVELS_PER_CHAPTER + 1;
+        int endLevel = m_Chapter * LevelController.LEVELS_PER_CHAPTER;
         int sumStars = 0;
         int levelCompleted = 0;
 
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < LevelController.LEVELS_PER_CHAPTER; i++)
         {
             
             int levelStars = MonoSingleton<LevelController>.Instance.GetLevelStars(startLevel);
@@ -76,11 +76,11 @@ public class LevelChoose : GState
             AddLevel(startLevel++);
         }
 
-        m_LevelText.text = string.Format(LEVEL_TEXT_FORMAT, startLevel - 10, endLevel);
+        m_LevelText.text = string.Format(LEVEL_TEXT_FORMAT, startLevel - LevelController.LEVELS_PER_CHAPTER, endLevel);
         m_LevelStarText.text = string.Format(STAR_TEXT_FORMAT, sumStars, 30);
-        m_LevelCompletedBar.maxValue = 10;
+        m_LevelCompletedBar.maxValue = LevelController.LEVELS_PER_CHAPTER;
         m_LevelCompletedBar.value = levelCompleted;
-        m_LevelCompletedText.text = string.Format(COMPLETE_TEXT_FORMAT, levelCompleted, 10);
+        m_LevelCompletedText.text = string.Format(COMPLETE_TEXT_FORMAT, levelCompleted, LevelController.LEVELS_PER_CHAPTER);
         m_StarText.text = string.Format(STAR_TEXT_FORMAT, PlayerData.Instance.stars, MonoSingleton<LevelController>.Instance.LevelCount * 3);
         StartCoroutine(SnapLevel(levelCompleted));
     }

@@ -227,8 +227,8 @@ public class PlayerData
     {
         stars = PlayerPrefs.GetInt(STARS_PREF);
         // First-run defaults: 5 hints and 100 coins.
-        hints = PlayerPrefs.GetInt(HINTS_PREF, 5);
-        coins = PlayerPrefs.GetInt(COINS_PREF, 100);
+        hints = PlayerPrefs.GetInt(HINTS_PREF, Config.Resource.Hints);
+        coins = PlayerPrefs.GetInt(COINS_PREF, Config.Resource.Coins);
         bestScore = PlayerPrefs.GetInt(BEST_SCORE_PREF);
         usedPencil = PlayerPrefs.GetString(USED_PENCIL_PREF, MonoSingleton<CosmeticDatabase>.Instance.GetDefaultPencilName());
         usedGlass = PlayerPrefs.GetString(USED_GLASS_PREF, MonoSingleton<CosmeticDatabase>.Instance.GetDefaultGlassName());

@@ -40,10 +40,10 @@ public class Result : GState
     public override void Enter(string stateName)
     {
         base.Enter(stateName);
-        m_Reward = 5;
+        m_Reward = Config.Mode.DontDrop.Reward;
         rewardText.text = string.Format(REWARD_TEXT_FORMAT, m_Reward);
 
-        m_BonusReward = 15;
+        m_BonusReward = Config.Mode.DontDrop.RewardVideo;
         bonusRewardText.text = string.Format(BONUS_REWARD_TEXT_FORMAT, m_BonusReward);
         buttonNextLevel.gameObject.SetActive(false);
 

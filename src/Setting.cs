@@ -61,12 +61,12 @@ public class Setting : GState
 
     public void OnButtonLikeUs()
     {
-        Application.OpenURL("https://www.facebook.com");
+        Application.OpenURL(Config.Link.Facebook);
     }
 
     public void OnButtonFollowUs()
     {
-        Application.OpenURL("https://www.instagram.com");
+        Application.OpenURL(Config.Link.Instagram);
     }
     
     #endregion

@@ -36,8 +36,8 @@ public class ShopCoin : GState
     private void Start()
     {
         m_sb.Length = 0;
-        m_WatchVideoRewardText.text = m_sb.AppendFormat(WATCH_VIDEO_TEXT_FORMAT, 100).ToString();
-        m_ButtonWatchVideo.transform.SetSiblingIndex(2);
+        m_WatchVideoRewardText.text = m_sb.AppendFormat(WATCH_VIDEO_TEXT_FORMAT, Config.Shop.RewardedVideo).ToString();
+        m_ButtonWatchVideo.transform.SetSiblingIndex(Config.Shop.ButtonWatchOrder);
     }
 
     public override void Enter(string stateName)
@@ -66,7 +66,7 @@ public class ShopCoin : GState
     {
         App.ShowVideo(this, () =>
         {
-            int coin = 100;
+            int coin = Config.Shop.RewardedVideo;
             PlayerData.Instance.coins += coin;
             PlayerData.Instance.Save();
             MonoSingleton<CurrencyEffector>.Instance.SpawnCoins(coin, Input.mousePosition, PanelCoins.Instance);
@@ -77,11 +77,11 @@ public class ShopCoin : GState
     {
         if (!PlayerData.Instance.isBoughtBundle)
         {
-            int coin = 3000;
+            int coin = Config.IAP.Bundle.Coins;
             PlayerData.Instance.coins += coin;
             MonoSingleton<CurrencyEffector>.Instance.SpawnCoins(coin, Input.mousePosition, PanelCoins.Instance);
 
-            int hints = 15;
+            int hints = Config.IAP.Bundle.Hints;
             PlayerData.Instance.hints += hints;
             MonoSingleton<CurrencyEffector>.Instance.SpawnHints(hints, Input.mousePosition, PanelHints.Instance);
 
@@ -103,13 +103,13 @@ public class ShopCoin : GState
         switch (type)
         {
             case eProductType.Coin1:
-                return 900;
+                return Config.IAP.Coin1.Coins;
             case eProductType.Coin2:
-                return 5000;
+                return Config.IAP.Coin2.Coins;
             case eProductType.Coin3:
-                return 11000;
+                return Config.IAP.Coin3.Coins;
             case eProductType.Coin4:
-                return 24000;
+                return Config.IAP.Coin4.Coins;
             default:
                 throw new ArgumentOutOfRangeException();
         }

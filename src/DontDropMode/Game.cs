@@ -66,8 +66,7 @@ namespace DontDropMode
                 return;
             }
 
-            // Must match the 100-coin price charged in ShowHint.
-            m_TextHintPrice.text = 100.ToString();
+            m_TextHintPrice.text = Config.Mode.DontDrop.Hint.ToString();
             m_LevelText.text =
                 string.Format(LEVEL_TEXT_FORMAT, MonoSingleton<GameController>.Instance.level,
                     MonoSingleton<LevelController>.Instance.GetLevelCount("DontDrop"));
@@ -146,7 +145,7 @@ namespace DontDropMode
             if (MonoSingleton<GameController>.Instance.isHintShown || MonoSingleton<GameController>.Instance.isSimulated)
                 return;
 
-            var price = 100;
+            var price = Config.Mode.DontDrop.Hint;
             if (PlayerData.Instance.coins >= price)
             {
                 PlayerData.Instance.coins -= price;

@@ -15,14 +15,14 @@ namespace FlipMode
 
         private void Awake()
         {
-            m_PriceText.text = "-" + 100.ToString();
+            m_PriceText.text = "-" + Config.Mode.Flip.Revive.ToString();
         }
 
         public void OnButtonRevive()
         {
             if (MonoSingleton<GameController>.Instance.isRetrying) return;
 
-            var price = 100;
+            var price = Config.Mode.Flip.Revive;
             if (PlayerData.Instance.coins >= price)
             {
                 PlayerData.Instance.coins -= price;

@@ -60,7 +60,7 @@ namespace MainMode {
 
         private void Start() {
             m_TextLevel.text = string.Format(TEXT_LEVEL_FORMAT, GameController.Instance.level);
-            m_TextHintPrice.text = 100.ToString();
+            m_TextHintPrice.text = Config.Mode.Main.Hint.ToString();
         }
 
         /******************************** METHOD ********************************/
@@ -211,8 +211,7 @@ namespace MainMode {
                 return;
             }
             
-            // The same 100 as the price label set in Start; both must change together.
-            int priceCoin = 100;
+            int priceCoin = Config.Mode.Main.Hint;
             if(PlayerData.Instance.coins >= priceCoin) {
                 PlayerData.Instance.coins -= priceCoin;
                 PlayerData.Instance.Save();

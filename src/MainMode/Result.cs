@@ -125,13 +125,13 @@ namespace MainMode {
 
             // From level 20 on, the button shows on the first eligible result and then once every
             // 20 results: the counter runs 0..19 and the button appears only at 0.
-            if ((PlayerData.Instance.isRated == false) && GameController.Instance.level >= 20) {
+            if ((PlayerData.Instance.isRated == false) && GameController.Instance.level >= Config.Rate.Level) {
                 if (PlayerData.Instance.rateCounter == 0) {
                     active = true;
                 }
 
                 PlayerData.Instance.rateCounter++;
-                if (PlayerData.Instance.rateCounter >= 20) {
+                if (PlayerData.Instance.rateCounter >= Config.Rate.Repeat) {
                     PlayerData.Instance.rateCounter = 0;
                 }
             }
@@ -145,7 +145,7 @@ namespace MainMode {
 
             // A prize is offered only for 3 stars and never together with the rate button, so at
             // most one of the two is animated in.
-            bool active = ((star >= 3) && (hasRateButton == false));
+            bool active = ((star >= Config.FreePrize.MinStar) && (hasRateButton == false));
             // Defaults to the gacha button so ResultAnimation always has a button to scale, even
             // when no prize is active.
             m_ButtonFreePrize = m_ButtonGacha;
@@ -178,7 +178,7 @@ namespace MainMode {
                             CosmeticWater w = waters[i];
                             // Owned waters, and any with a negative price, are not offered; if one
                             // of them is a timed unlock, no water is offered at all.
-                            if (db.HasWater(w.name) || (w.price < 0)) {
+                            if (db.HasWater(w.name) || (w.price < Config.FreePrize.Water)) {
                                 // We have this water. Check if limited. 
                                 if (db.GetWaterUnlockLimitedDuration(w.name) > 0) {
                                     freeCosmeticTypes.Remove(eFreePrizeType.CosmeticWater);
@@ -202,7 +202,7 @@ namespace MainMode {
                         for (int i = 0; i < glasses.Count; ++i) {
                             CosmeticGlass w = glasses[i];
                             // Glasses priced under 2000 are not offered, the same as owned ones.
-                            if (db.HasGlass(w.name) || (w.price < 2000)) {
+                            if (db.HasGlass(w.name) || (w.price < Config.FreePrize.Glass)) {
                                 // We have this glass. Check if limited. 
                                 if (db.GetGlassUnlockLimitedDuration(w.name) > 0) {
                                     freeCosmeticTypes.Remove(eFreePrizeType.CosmeticGlass);
@@ -224,7 +224,7 @@ namespace MainMode {
                         for (int i = 0; i < pencils.Count; ++i) {
                             CosmeticPencil w = pencils[i];
                             // Pencils priced under 1000 are not offered, the same as owned ones.
-                            if (db.HasPencil(w.name) || (w.price < 1000)) {
+                            if (db.HasPencil(w.name) || (w.price < Config.FreePrize.Pencil)) {
                                 // We have this pencil. Check if limited.
                                 if (db.GetPencilUnlockLimitedDuration(w.name) > 0) {
                                     freeCosmeticTypes.Remove(eFreePrizeType.CosmeticPen);
