@@ -518,7 +518,7 @@ public static class Scene
         var gacha = Screen<Gacha>("Gacha", null);
         Panels(gacha);
         Fill(gacha, new[] { "Shield" });
-        Wire(gacha.m_ButtonSpin, gacha.OnButtonSkin);
+        Wire(gacha.m_ButtonSpin, gacha.OnButtonSpin);
         Wire(gacha.m_ButtonSpinAgain, gacha.OnButtonSpinAgain);
         Wire(gacha.m_ButtonDoubleUp, gacha.OnButtonDoubleUp);
         Wire(gacha.m_ButtonSkip, gacha.OnButtonSkip);

@@ -51,9 +51,9 @@ public class ChapterChoose : GState
                 unlockedIndex += 1;
             }
 
-            var config = Instantiate(m_Prefab, m_Content);
-            config.gameObject.SetActive(true);
-            config.SetContent(
+            var item = Instantiate(m_Prefab, m_Content);
+            item.gameObject.SetActive(true);
+            item.SetContent(
                 index: i,
                 sprite: Assets.LevelPreview(levelStart, "thumbs_"),
                 title: string.Format(TITLE_FORMAT, levelStart, levelEnd),
@@ -61,7 +61,7 @@ public class ChapterChoose : GState
                 levelTotal: levelStart,
                 isUnlocked: isUnlocked
             );
-            config.onClick += OnSelectChapter;
+            item.onClick += OnSelectChapter;
         }
 
         // Keeps the Coming Soon entry below the chapters just created.

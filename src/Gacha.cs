@@ -24,7 +24,7 @@ public class Gacha : GState
         Initialize();
     }
 
-    public void OnButtonSkin()
+    public void OnButtonSpin()
     {
         Spin();
     }
@@ -114,17 +114,17 @@ public class Gacha : GState
             }
         });
 
-        int totalPrices = 7;
-        float degreePerPrices = 360f / totalPrices;
+        int totalPrizes = 7;
+        float degreePerPrize = 360f / totalPrizes;
         // Seven sectors of about 51.4 degrees each, counted in reverse. For example, a start of
         // 100 plus an offset of 300 is 40, which falls in sector 0 and gives index 6, so 25 coins.
-        int priceIndex = totalPrices - (Mathf.FloorToInt(((m_StartRotation + rotation) % 360) / degreePerPrices) + 1);
+        int prizeIndex = totalPrizes - (Mathf.FloorToInt(((m_StartRotation + rotation) % 360) / degreePerPrize) + 1);
 
         m_Hints = 0;
         m_Coins = 0;
         // The reward is chosen before the wheel stops, but it is granted only after the tween
         // ends.
-        GetRewardValue(priceIndex, out m_Hints, out m_Coins);
+        GetRewardValue(prizeIndex, out m_Hints, out m_Coins);
         while (DOTween.IsTweening(m_Wheel, false)) yield return null;
 
         ReceiveReward();

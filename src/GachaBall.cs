@@ -167,13 +167,13 @@ public class GachaBall : GState
             {
                 RectTransform ball = m_GachaBalls[j];
                 float left = Random.Range(-1f, 1f);
-                float xMultiply = Random.Range(0f, 1f);
+                float yMultiply = Random.Range(0f, 1f);
                 float punchPowerX = Random.Range(minPunchPower, maxPunchPower);
                 float punchPowerY = Random.Range(minPunchPower, maxPunchPower);
                 
                 if (i < totalShake)
                 {
-                    ballSequence.Insert(i * delayDuration, ball.DOPunchAnchorPos(new Vector2(left * punchPowerX / 2f, xMultiply * punchPowerY * 4f), 0.2f, 10, 1f));
+                    ballSequence.Insert(i * delayDuration, ball.DOPunchAnchorPos(new Vector2(left * punchPowerX / 2f, yMultiply * punchPowerY * 4f), 0.2f, 10, 1f));
                     ballSequence.Insert(i * delayDuration, ball.DORotate(new Vector3(0f, 0f, left * punchPowerX * 2f), 0.2f));
                 }
                 else

@@ -19,7 +19,7 @@ public class Game : GState
     {
         base.Enter(stateName);
         
-        m_GameController.StartGame(m_GameName, m_Level, showHintOntRetry);
+        m_GameController.StartGame(m_GameName, m_Level, showHintOnRetry);
     }
 
     public override void Exit(string stateName)
@@ -47,7 +47,7 @@ public class Game : GState
     }
 
     private int m_Level;
-    private bool showHintOntRetry;
+    private bool showHintOnRetry;
     public int level
     {
         get { return m_Level; }
@@ -58,13 +58,13 @@ public class Game : GState
     {
         Time.timeScale = 1f;
 
-        showHintOntRetry = MonoSingleton<GameController>.Instance.isHintShown;
+        showHintOnRetry = MonoSingleton<GameController>.Instance.isHintShown;
         m_Manager.Load("Game");
     }
 
     public void Next()
     {
-        showHintOntRetry = false;
+        showHintOnRetry = false;
         
         switch (gameName)
         {
@@ -117,13 +117,13 @@ public class Game : GState
     public void Home()
     {
         Time.timeScale = 1f;
-        showHintOntRetry = false;
+        showHintOnRetry = false;
         m_Manager.Load("Menu");
     }
 
     public void Level()
     {
-        showHintOntRetry = false;
+        showHintOnRetry = false;
         m_Manager.Load("Chapter Choose");
     }
 

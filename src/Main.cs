@@ -49,7 +49,7 @@ public class Main : Mode
         if (TimeRemaining > m_SimulationMinResetDuration) ResetSimulationTimer();
     }
 
-    public bool IsUnderStimulationMin()
+    public bool IsUnderSimulationMin()
     {
         return TimeRemaining <= m_SimulationMinResetDuration;
     }

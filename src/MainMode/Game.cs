@@ -155,7 +155,7 @@ namespace MainMode {
             // the mode reports it is under its minimum; the value is rounded up so 0.2 seconds
             // still reads "1".
             if (GameController.Instance.isSimulated && GameController.Instance.isFinished == false
-                && m_MainMode.IsUnderStimulationMin()) {
+                && m_MainMode.IsUnderSimulationMin()) {
                 m_PanelTimer.SetActive(true);
                 m_TextTimer.text = Mathf.CeilToInt(m_MainMode.TimeRemaining).ToString();
             }

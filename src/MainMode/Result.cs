@@ -175,12 +175,12 @@ namespace MainMode {
                         
                         System.Collections.Generic.List<CosmeticWater> waters = new System.Collections.Generic.List<CosmeticWater>(db.Waters);
                         for (int i = 0; i < waters.Count; ++i) {
-                            CosmeticWater w = waters[i];
+                            CosmeticWater water = waters[i];
                             // Owned waters, and any with a negative price, are not offered; if one
                             // of them is a timed unlock, no water is offered at all.
-                            if (db.HasWater(w.name) || (w.price < Config.FreePrize.Water)) {
+                            if (db.HasWater(water.name) || (water.price < Config.FreePrize.Water)) {
                                 // We have this water. Check if limited. 
-                                if (db.GetWaterUnlockLimitedDuration(w.name) > 0) {
+                                if (db.GetWaterUnlockLimitedDuration(water.name) > 0) {
                                     freeCosmeticTypes.Remove(eFreePrizeType.CosmeticWater);
                                     break;
                                 }
@@ -200,11 +200,11 @@ namespace MainMode {
 
                         System.Collections.Generic.List<CosmeticGlass> glasses = new System.Collections.Generic.List<CosmeticGlass>(db.Glasses);
                         for (int i = 0; i < glasses.Count; ++i) {
-                            CosmeticGlass w = glasses[i];
+                            CosmeticGlass glass = glasses[i];
                             // Glasses priced under 2000 are not offered, the same as owned ones.
-                            if (db.HasGlass(w.name) || (w.price < Config.FreePrize.Glass)) {
+                            if (db.HasGlass(glass.name) || (glass.price < Config.FreePrize.Glass)) {
                                 // We have this glass. Check if limited. 
-                                if (db.GetGlassUnlockLimitedDuration(w.name) > 0) {
+                                if (db.GetGlassUnlockLimitedDuration(glass.name) > 0) {
                                     freeCosmeticTypes.Remove(eFreePrizeType.CosmeticGlass);
                                     break;
                                 }
@@ -222,11 +222,11 @@ namespace MainMode {
                         
                         System.Collections.Generic.List<CosmeticPencil> pencils = new System.Collections.Generic.List<CosmeticPencil>(db.Pencils);
                         for (int i = 0; i < pencils.Count; ++i) {
-                            CosmeticPencil w = pencils[i];
+                            CosmeticPencil pencil = pencils[i];
                             // Pencils priced under 1000 are not offered, the same as owned ones.
-                            if (db.HasPencil(w.name) || (w.price < Config.FreePrize.Pencil)) {
+                            if (db.HasPencil(pencil.name) || (pencil.price < Config.FreePrize.Pencil)) {
                                 // We have this pencil. Check if limited.
-                                if (db.GetPencilUnlockLimitedDuration(w.name) > 0) {
+                                if (db.GetPencilUnlockLimitedDuration(pencil.name) > 0) {
                                     freeCosmeticTypes.Remove(eFreePrizeType.CosmeticPen);
                                     break;
                                 }
