@@ -97,11 +97,11 @@ public static class Assets
 
     public static T Clone<T>(T obj) where T : UnityEngine.Object
     {
-        return (T)UnityEngine.Object.Instantiate(obj);
+        return UnityEngine.Object.Instantiate(obj);
     }
 
     public static T Clone<T>(T obj, Transform transform) where T : UnityEngine.Object
     {
-        return (T)UnityEngine.Object.Instantiate(obj, transform);
+        return UnityEngine.Object.Instantiate(obj, transform);
     }
 }

@@ -70,7 +70,7 @@ public class Main : Mode
         m_SimulationMaxDuration = SIM_MAX_DURATION;
         m_SimulationMinResetDuration = SIM_MIN_RESET_DURATION;
 
-        if ((MonoSingleton<DrawController>.Instance.isTutorial || isShowHint))
+        if (MonoSingleton<DrawController>.Instance.isTutorial || isShowHint)
         {
             MonoSingleton<GameController>.Instance.ShowHint();
             m_GameState.OnHintShow();

@@ -140,7 +140,7 @@ namespace MainMode {
             float actualInk = Mathf.Max(0, maxInk - ink);
             // If the level's ink is zero this divides by zero and the percentage text shows a
             // non-number. Example: 200 max, 50 used gives 150/200, shown as "75%".
-            float pInk = (float)actualInk / (float) maxInk;
+            float pInk = actualInk / maxInk;
             m_SliderInkFill.maxValue = maxInk;
             m_SliderInkFill.value = actualInk;
 

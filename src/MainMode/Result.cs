@@ -426,20 +426,14 @@ namespace MainMode {
         }
 
         public void OnButtonGacha() {
-            bool canView = true;
-            if (canView) {
-                App.ShowVideo(this, () => {
-                    m_Manager.ShowPopup("Gacha", null);
-                });
-            }
+            App.ShowVideo(this, () => {
+                m_Manager.ShowPopup("Gacha", null);
+            });
         }
         public void OnButtonGachaBall() {
-            bool canView = true;
-            if (canView) {
-                App.ShowVideo(this, () => {
-                    m_Manager.ShowPopup("GachaBall", null);
-                });
-            }
+            App.ShowVideo(this, () => {
+                m_Manager.ShowPopup("GachaBall", null);
+            });
         }
 
         public void OnButtonNext() {
