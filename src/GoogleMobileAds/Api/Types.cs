@@ -103,7 +103,6 @@ namespace GoogleMobileAds.Common
     }
 }
 
-// ====== GoogleMobileAds ======
 namespace GoogleMobileAds.Api
 {
     // Indicates the gender.
