@@ -32,8 +32,8 @@ public class ChapterChoose : GState
     private void UpdateData()
     {
         int unlockedIndex = 0;
-        int chapterTotalLevel = LevelController.Instance.ChapterCount;
-        for (int i = 1; i <= chapterTotalLevel; i++)
+        int chapterCount = LevelController.Instance.ChapterCount;
+        for (int i = 1; i <= chapterCount; i++)
         {
             // Chapters are fixed at 10 levels: chapter 3 covers 21 to 30, with at most 30 stars.
             int levelStart = (i - 1) * LevelController.LEVELS_PER_CHAPTER + 1;
